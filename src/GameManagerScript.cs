@@ -118,7 +118,7 @@ public class GameManagerScript : MonoBehaviour
 		MoveCam();
 		if (Input.GetKeyDown(KeyCode.LeftShift))
 		{
-			Application.CaptureScreenshot(Application.persistentDataPath + "screen" + UnityEngine.Random.Range(0f, 999999f) + ".png");
+			Application.CaptureScreenshot(Application.persistentDataPath + "/screen" + UnityEngine.Random.Range(0f, 999999f) + ".png");
 			Debug.Log("Screen");
 		}
 	}

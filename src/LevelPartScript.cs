@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LevelPartScript : MonoBehaviour
+{
+	public float Width;
+}
