@@ -176,7 +176,7 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		internal int _stage;
+		internal bool _started;
 
 		internal void Call(string message, object arg)
 		{
@@ -206,13 +206,12 @@ namespace UnityEngine
 
 		public static void Frame()
 		{
-			List<MonoBehaviour> added = Active<MonoBehaviour>().Where(b => b._stage == 0).ToList();
-			added.ForEach(b => b._stage = 1);
+			List<MonoBehaviour> added = Active<MonoBehaviour>().Where(b => !b._started).ToList();
+			added.ForEach(b => b._started = true);
 			added.ForEach(b => b.Call("Awake", null));
 			added.ForEach(b => b.Call("Start", null));
-			added.ForEach(b => b._stage = 2);
 			Physics2D.Step(Time.deltaTime);
-			List<MonoBehaviour> started = Active<MonoBehaviour>().Where(b => b._stage == 2).ToList();
+			List<MonoBehaviour> started = Active<MonoBehaviour>().Where(b => b._started).ToList();
 			started.ForEach(b => b.Call("Update", null));
 			Active<Animator>().ForEach(a => a.Step());
 			started.ForEach(b => b.Call("LateUpdate", null));
