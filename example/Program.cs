@@ -40,11 +40,13 @@ public static class Program
 		Console.WriteLine("Hero at x " + hero.x.ToString("0.0") + ", y " + hero.y.ToString("0.0"));
 		if (manager.GameoverPanel.gameObject.activeSelf)
 		{
-			Console.WriteLine(string.Join(", ", typeof(GameoverPanelScript).GetFields().Where(f => f.FieldType == typeof(Text)).Select(f => f.Name + " " + ((Text)f.GetValue(manager.GameoverPanel)).text)));
+			Console.WriteLine(string.Join(", ", PanelTexts.Select(f => f.Name + " " + ((Text)f.GetValue(manager.GameoverPanel)).text)));
 		}
 		Console.WriteLine("Open levels: " + string.Join(" ", Enumerable.Range(1, LevelsInfo.LevelsCount).Where(LevelsInfo.IsOpen)));
 		return 0;
 	}
+
+	private static FieldInfo[] PanelTexts => typeof(GameoverPanelScript).GetFields().Where(f => f.FieldType == typeof(Text)).ToArray();
 
 	private static bool Over()
 	{
@@ -133,7 +135,7 @@ public static class Program
 		manager.GameoverPanel = Make<GameoverPanelScript>("GameoverPanel", null, 0f, 0f);
 		manager.GameoverPanel.gameObject.AddComponent<Animator>();
 		manager.GameoverPanel.gameObject.SetActive(false);
-		foreach (FieldInfo text in typeof(GameoverPanelScript).GetFields().Where(f => f.FieldType == typeof(Text)))
+		foreach (FieldInfo text in PanelTexts)
 		{
 			text.SetValue(manager.GameoverPanel, Make<Text>(text.Name, manager.GameoverPanel.transform, 0f, 0f));
 		}

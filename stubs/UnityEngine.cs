@@ -274,11 +274,12 @@ namespace UnityEngine
 				body.velocity.y += gravity * body.gravityScale * deltaTime;
 				Collider2D own = body.gameObject.collider2D;
 				List<Collider2D> others = Engine.Active<Collider2D>().Where(c => c.enabled && c != own).ToList();
+				bool solid = own && !own.isTrigger;
 				for (int axis = 0; axis < 2; axis++)
 				{
 					float step = ((axis == 0) ? body.velocity.x : body.velocity.y) * deltaTime;
 					body.transform.position += (axis == 0) ? new Vector3(step, 0f, 0f) : new Vector3(0f, step, 0f);
-					foreach (Collider2D other in others.Where(c => own && !c.isTrigger && !own.isTrigger && own.Gap(c, 0) < -0.0001f && own.Gap(c, 1) < -0.0001f))
+					foreach (Collider2D other in others.Where(c => solid && !c.isTrigger && own.Gap(c, 0) < -0.0001f && own.Gap(c, 1) < -0.0001f))
 					{
 						float edge = ((axis == 0) ? (other.size.x + own.size.x) : (other.size.y + own.size.y)) / 2f * ((step > 0f) ? -1f : 1f);
 						Vector3 position = body.transform.position;
