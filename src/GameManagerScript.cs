@@ -146,10 +146,13 @@ public class GameManagerScript : MonoBehaviour
 
 	public void OnCharacterDie()
 	{
+		// Once the game is lost, a later death costs no life and brings no respawn.
+		if (_isDead)
+		{
+			return;
+		}
 		_livesCount--;
 		LivesText.text = "x " + _livesCount;
-		// Lives may fall below zero before this branch ends the game; the dead flag keeps EndGame
-		// from running twice.
 		if (_livesCount <= 0 && !_isDead)
 		{
 			_isDead = true;

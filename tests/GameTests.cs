@@ -192,7 +192,7 @@ public class GameTests
 	[Fact]
 	public void LastLifeEndsTheGameLost()
 	{
-		Play("1");
+		Play("1", "1");
 		Until(() => Over);
 		GameoverPanelScript panel = Manager.GameoverPanel;
 		Assert.True(panel.gameObject.activeSelf);
@@ -202,6 +202,10 @@ public class GameTests
 		Assert.False(GameMenu.Instance.gamePanel.activeSelf || GameMenu.Instance.pausePanel.activeSelf);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.Equal(1, Logged("Ad: interstitial requested (stand-in, no ad shown)"));
+		Vector3 hero = Hero;
+		Act("2");
+		Assert.Equal("x 0", Manager.LivesText.text);
+		Assert.Equal(hero, Hero);
 	}
 
 	[Fact]
