@@ -62,9 +62,9 @@ public class CharacterScript : MonoBehaviour
 	{
 		// Horizontal speed is pulled back up to the run speed every frame unless braking, so
 		// dashes faster than 6 keep their speed while slowdowns from collisions are undone.
-		if (_rig.velocity.x < 6f && _charState != State.Break)
+		if (_rig.velocity.x < CharacterBaseSpeed && _charState != State.Break)
 		{
-			SetVelocity(6f);
+			SetVelocity(CharacterBaseSpeed);
 		}
 		// The ground probe runs only after an animation has ended and set falling; until then
 		// grounded stays as the jump or dash left it.
@@ -114,7 +114,7 @@ public class CharacterScript : MonoBehaviour
 					break;
 				}
 				_isDelay = true;
-				_touchDelayTimer = 0.1f;
+				_touchDelayTimer = TouchDelay;
 				Vector2 normalized = touch.deltaPosition.normalized;
 				// The thresholds are on a unit vector, so a 45 degree swipe (x about 0.707)
 				// resolves as horizontal first.
@@ -148,7 +148,7 @@ public class CharacterScript : MonoBehaviour
 	private void Jump()
 	{
 		// MaxJumpsCount allows one air jump; the count resets only in Run.
-		if (_jumpsCount >= 2)
+		if (_jumpsCount >= MaxJumpsCount)
 		{
 			return;
 		}
@@ -157,7 +157,7 @@ public class CharacterScript : MonoBehaviour
 		_jumpsCount++;
 		_isGrounded = false;
 		PlayAnim("Jump");
-		SetVelocity(_rig.velocity.x, 4f);
+		SetVelocity(_rig.velocity.x, CharacterJumpHeight);
 	}
 
 	private void ForwardDash()
@@ -200,7 +200,7 @@ public class CharacterScript : MonoBehaviour
 			_charState = State.Dash;
 			_isGrounded = false;
 			PlayAnim("DownDash");
-			SetVelocity(6f, -6f);
+			SetVelocity(CharacterBaseSpeed, -6f);
 		}
 	}
 
@@ -214,7 +214,7 @@ public class CharacterScript : MonoBehaviour
 			_isGrounded = false;
 			PlayAnim("UpDash");
 			_rig.gravityScale = 0f;
-			SetVelocity(6f, 6f);
+			SetVelocity(CharacterBaseSpeed, 6f);
 		}
 	}
 
@@ -224,7 +224,7 @@ public class CharacterScript : MonoBehaviour
 		_jumpsCount = 0;
 		_anim.SetBool("Run", true);
 		_isFalling = false;
-		SetVelocity(6f);
+		SetVelocity(CharacterBaseSpeed);
 		_rig.gravityScale = 1f;
 	}
 
@@ -289,12 +289,12 @@ public class CharacterScript : MonoBehaviour
 		_charState = State.Normal;
 		_isFalling = true;
 		_rig.gravityScale = 1f;
-		SetVelocity(6f, 0f);
+		SetVelocity(CharacterBaseSpeed, 0f);
 	}
 
 	public float GetCharacterSpeed()
 	{
-		return 6f;
+		return CharacterBaseSpeed;
 	}
 
 	private void DestroyBlock(GameObject block)

@@ -177,7 +177,7 @@ public class GameManagerScript : MonoBehaviour
 			Vector3 position2 = _camTrns.position;
 			// The camera jumps to the hero so the off-screen death check in MoveCam does not fire
 			// again at once.
-			position2.x = _charTrns.position.x + 0.2f;
+			position2.x = _charTrns.position.x + CharacterDistance;
 			_camTrns.position = position2;
 			// This throws if no background has subscribed.
 			CharDeathEvent();
@@ -250,7 +250,7 @@ public class GameManagerScript : MonoBehaviour
 		Vector2 velocity = _camRig.velocity;
 		// The hero is kept about 0.2 camera widths left of the camera centre, with a dead zone of
 		// 0.1 units either side.
-		float num2 = _camTrns.position.x - _camWidth * 0.2f;
+		float num2 = _camTrns.position.x - _camWidth * CharacterDistance;
 		if (_charTrns.position.x > num2 + 0.1f)
 		{
 			velocity.x = _camSpeed + _deltaCamSpeed;
