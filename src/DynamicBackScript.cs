@@ -39,20 +39,20 @@ public class DynamicBackScript : MonoBehaviour
 		IsInited = true;
 		// Scaled to two camera widths and one camera height, so one piece covers the view while
 		// the linked piece is placed.
-		float x = _camWidth * 2f / renderer.bounds.size.x;
-		float y = _camHeight / renderer.bounds.size.y;
-		base.transform.localScale = new Vector3(x, y, 1f);
-		float x2;
+		float scaleX = _camWidth * 2f / renderer.bounds.size.x;
+		float scaleY = _camHeight / renderer.bounds.size.y;
+		base.transform.localScale = new Vector3(scaleX, scaleY, 1f);
+		float x;
 		// The first piece to initialise centres on the camera; its partner starts right after it.
 		if (LinkedBack.IsInited)
 		{
-			x2 = LinkedBack.renderer.bounds.max.x + renderer.bounds.size.x / 2f;
+			x = LinkedBack.renderer.bounds.max.x + renderer.bounds.size.x / 2f;
 		}
 		else
 		{
-			x2 = _mainCam.transform.position.x;
+			x = _mainCam.transform.position.x;
 		}
-		base.transform.localPosition = new Vector3(x2, 0f, _mainCam.transform.position.z + 1f);
+		base.transform.localPosition = new Vector3(x, 0f, _mainCam.transform.position.z + 1f);
 	}
 
 	protected virtual void ResetAfterCharDeath()

@@ -132,15 +132,15 @@ public class GameManagerScript : MonoBehaviour
 	{
 		for (int i = 0; i < count; i++)
 		{
-			int num = UnityEngine.Random.Range(0, LevelPartPrefabs.Length);
-			GameObject gameObject = UnityEngine.Object.Instantiate(LevelPartPrefabs[num]) as GameObject;
-			LevelPartScript component = gameObject.GetComponent<LevelPartScript>();
-			_levelParts.Add(component);
+			int prefabIndex = UnityEngine.Random.Range(0, LevelPartPrefabs.Length);
+			GameObject levelPartObject = UnityEngine.Object.Instantiate(LevelPartPrefabs[prefabIndex]) as GameObject;
+			LevelPartScript levelPart = levelPartObject.GetComponent<LevelPartScript>();
+			_levelParts.Add(levelPart);
 			Vector3 position = new Vector3(0f, 0.69f, 1f);
 			// The first part's left edge lines up with the left edge of the view; each later part
 			// sits flush against the one before.
-			position.x = ((_levelParts.Count != 1) ? (_levelParts[_levelParts.Count - 2].transform.position.x + _levelParts[_levelParts.Count - 2].Width / 2f + component.Width / 2f) : (0f - _camWidth / 2f + component.Width / 2f));
-			gameObject.transform.position = position;
+			position.x = ((_levelParts.Count != 1) ? (_levelParts[_levelParts.Count - 2].transform.position.x + _levelParts[_levelParts.Count - 2].Width / 2f + levelPart.Width / 2f) : (0f - _camWidth / 2f + levelPart.Width / 2f));
+			levelPartObject.transform.position = position;
 		}
 	}
 
@@ -174,11 +174,11 @@ public class GameManagerScript : MonoBehaviour
 			CharacterScript.Instance.ResetAfterDeath(position);
 			// A respawn refills the coin indicator.
 			CoinsIndicatorScript.Instance.AddCoin(5);
-			Vector3 position2 = _camTrns.position;
+			Vector3 camPosition = _camTrns.position;
 			// The camera jumps to the hero so the off-screen death check in MoveCam does not fire
 			// again at once.
-			position2.x = _charTrns.position.x + CharacterDistance;
-			_camTrns.position = position2;
+			camPosition.x = _charTrns.position.x + CharacterDistance;
+			_camTrns.position = camPosition;
 			// This throws if no background has subscribed.
 			CharDeathEvent();
 		}
@@ -225,16 +225,16 @@ public class GameManagerScript : MonoBehaviour
 		{
 			return;
 		}
-		LevelPartScript componentInParent = checkpoint.GetComponentInParent<LevelPartScript>();
-		int num = _levelParts.IndexOf(componentInParent);
+		LevelPartScript levelPart = checkpoint.GetComponentInParent<LevelPartScript>();
+		int partIndex = _levelParts.IndexOf(levelPart);
 		// In infinite play a new part is added when the hero reaches one of the last two parts,
 		// and the oldest is dropped once the hero has passed the first, keeping about three
 		// loaded.
-		if (num >= _levelParts.Count - 2)
+		if (partIndex >= _levelParts.Count - 2)
 		{
 			AddLevelPart();
 		}
-		if (num >= 1)
+		if (partIndex >= 1)
 		{
 			UnityEngine.Object.Destroy(_levelParts[0].gameObject);
 			_levelParts.RemoveAt(0);
@@ -245,17 +245,17 @@ public class GameManagerScript : MonoBehaviour
 	{
 		// This delta is the camera travel since last frame, taken before this frame's velocity
 		// change takes effect.
-		float num = _camTrns.position.x - _lastFramePos;
+		float camDeltaX = _camTrns.position.x - _lastFramePos;
 		_lastFramePos = _camTrns.position.x;
 		Vector2 velocity = _camRig.velocity;
 		// The hero is kept about 0.2 camera widths left of the camera centre, with a dead zone of
 		// 0.1 units either side.
-		float num2 = _camTrns.position.x - _camWidth * CharacterDistance;
-		if (_charTrns.position.x > num2 + 0.1f)
+		float charTargetX = _camTrns.position.x - _camWidth * CharacterDistance;
+		if (_charTrns.position.x > charTargetX + 0.1f)
 		{
 			velocity.x = _camSpeed + _deltaCamSpeed;
 		}
-		else if (_charTrns.position.x < num2 - 0.1f)
+		else if (_charTrns.position.x < charTargetX - 0.1f)
 		{
 			velocity.x = _camSpeed - _deltaCamSpeed;
 		}
@@ -264,7 +264,7 @@ public class GameManagerScript : MonoBehaviour
 			velocity.x = _camSpeed;
 		}
 		_camRig.velocity = velocity;
-		OnCamMoved(num);
+		OnCamMoved(camDeltaX);
 		// Falling more than half a screen plus one unit behind the camera costs a life.
 		if (_camTrns.position.x > _charTrns.position.x + _camWidth / 2f + 1f)
 		{
