@@ -91,8 +91,7 @@ public class CharacterScript : MonoBehaviour
 		{
 			Run();
 		}
-		Touch[] touches = Input.touches;
-		foreach (Touch touch in touches)
+		foreach (Touch touch in Input.touches)
 		{
 			// A lifted finger always counts as a tap and jumps, even at the end of a swipe; during
 			// a dash or brake the tap is passed on to the swipe checks instead.

@@ -139,7 +139,7 @@ public class GameManagerScript : MonoBehaviour
 			Vector3 position = new Vector3(0f, 0.69f, 1f);
 			// The first part's left edge lines up with the left edge of the view; each later part
 			// sits flush against the one before.
-			position.x = ((_levelParts.Count != 1) ? (_levelParts[_levelParts.Count - 2].transform.position.x + _levelParts[_levelParts.Count - 2].Width / 2f + levelPart.Width / 2f) : (0f - _camWidth / 2f + levelPart.Width / 2f));
+			position.x = _levelParts.Count != 1 ? _levelParts[_levelParts.Count - 2].transform.position.x + _levelParts[_levelParts.Count - 2].Width / 2f + levelPart.Width / 2f : -_camWidth / 2f + levelPart.Width / 2f;
 			levelPartObject.transform.position = position;
 		}
 	}
@@ -161,7 +161,7 @@ public class GameManagerScript : MonoBehaviour
 		else
 		{
 			Vector3 position = _charTrns.position;
-			if ((bool)_lastCheckpoint)
+			if (_lastCheckpoint)
 			{
 				position.x = _lastCheckpoint.transform.position.x;
 				position.y = _lastCheckpoint.transform.position.y + 2f;
@@ -193,7 +193,7 @@ public class GameManagerScript : MonoBehaviour
 		GameMenu.Instance.gamePanel.SetActive(false);
 		GameMenu.Instance.pausePanel.SetActive(false);
 		GameoverPanel.gameObject.SetActive(true);
-		GameoverPanel.GetComponent<Animator>().SetTrigger((!win) ? "Lose" : "Win");
+		GameoverPanel.GetComponent<Animator>().SetTrigger(win ? "Win" : "Lose");
 		// Time stops, but timed work using unscaled time keeps running.
 		Time.timeScale = 0f;
 		if (AdsManager.Instance != null)
@@ -274,6 +274,6 @@ public class GameManagerScript : MonoBehaviour
 
 	public void OnCamMoved(float camDeltaX)
 	{
-		this.CamMovedEvent(camDeltaX);
+		CamMovedEvent(camDeltaX);
 	}
 }
