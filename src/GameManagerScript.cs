@@ -177,7 +177,7 @@ public class GameManagerScript : MonoBehaviour
 			Vector3 camPosition = _camTrns.position;
 			// The camera jumps to the hero so the off-screen death check in MoveCam does not fire
 			// again at once.
-			camPosition.x = _charTrns.position.x + CharacterDistance;
+			camPosition.x = _charTrns.position.x + 0.2f;
 			_camTrns.position = camPosition;
 			// This throws if no background has subscribed.
 			CharDeathEvent();
